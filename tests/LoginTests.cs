@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using Xunit;
 
 namespace ComBridge.Tests
@@ -15,6 +16,17 @@ namespace ComBridge.Tests
                 Assert.Equal(new object[] { "ana" }, datos);
                 Assert.Equal(1, servidor.Login("", out datos, out error));
                 Assert.Equal("Falta la clave", error);
+            }
+        }
+
+        [Fact]
+        public void AServerFaultRaisesItsTextAsCOMException()
+        {
+            using (Servidor servidor = new Servidor())
+            {
+                object datos;
+                COMException e = Assert.Throws<COMException>(() => servidor.Bridge.Generic(new object[] { 1 }, out datos));
+                Assert.Equal("Se requiere iniciar sesión antes de Generic", e.Message);
             }
         }
     }

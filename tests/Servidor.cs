@@ -30,6 +30,25 @@ namespace ComBridge.Tests
             return Bridge.ProgramLogin(new object[] { "ana", clave }, out datos, out error);
         }
 
+        /// <summary>
+        /// Logs in with a good user and password.
+        /// </summary>
+        public void Entrar()
+        {
+            object datos;
+            string error;
+            Login("secreta", out datos, out error);
+        }
+
+        /// <summary>
+        /// Closes the host and opens a new one on the same port: the bridge's session is lost.
+        /// </summary>
+        public void Reabrir()
+        {
+            Host.Abort();
+            Host = AppServer.Program.Abrir(Port);
+        }
+
         public void Dispose()
         {
             Host.Abort();
