@@ -59,12 +59,11 @@ namespace ComBridge
                 if (result == null) return DBNull.Value;
                 else return result;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException to)
             {
+                // The server may already have applied the delta, so it is not sent again.
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null) return DBNull.Value;
-                else return result;
+                throw new System.Runtime.InteropServices.COMException(to.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -143,8 +142,8 @@ namespace ComBridge
             }
             catch (System.TimeoutException to)
             {
-                // Unlike AS_ApplyUpdates and AS_GetRecords, a timeout here is not retried. The
-                // client gets the inactivity text and must log in again.
+                // Unlike AS_GetRecords, a timeout here is not retried. The client gets the
+                // inactivity text and must log in again.
                 throw new System.Runtime.InteropServices.COMException(to.GetType().FullName + Message);
             }
             catch (Exception e)
@@ -537,22 +536,19 @@ namespace ComBridge
             }
             catch (System.ServiceModel.CommunicationException)
             {
-                // EjecutarSQL is the only ComBridge method that logs in again and retries once
-                // after a transport failure or timeout. The statement can run twice if the first
-                // attempt reached the server.
+                // EjecutarSQL is the only ComBridge method that logs in again after a transport
+                // failure or timeout. Only a transport failure is retried once: after a timeout
+                // the statement may already have run, so it is not sent again.
                 InicializaServer();
                 object[] arrayObject = (object[])pDataIN; object[] pDataOUTAux;
                 int result = com.EjecutarSQL(arrayObject, out pDataOUTAux, out pStError);
                 pDataOUT = pDataOUTAux;
                 return result;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex1)
             {
                 InicializaServer();
-                object[] arrayObject = (object[])pDataIN; object[] pDataOUTAux;
-                int result = com.EjecutarSQL(arrayObject, out pDataOUTAux, out pStError);
-                pDataOUT = pDataOUTAux;
-                return result;
+                throw new System.Runtime.InteropServices.COMException(ex1.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -8,6 +8,7 @@ namespace ComBridge.Tests
     /// <summary>
     /// The bridge's own service calls, and Dispose.
     /// </summary>
+    [Collection("Consola")]
     public class ServicioTests
     {
         [Fact]

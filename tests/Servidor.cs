@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -47,6 +48,47 @@ namespace ComBridge.Tests
         {
             Host.Abort();
             Host = AppServer.Program.Abrir(Port);
+        }
+
+        /// <summary>
+        /// Runs llamar with the stand-in's output captured, and loses the session once the server
+        /// has printed the first call that starts with llamada, before it answers. Returns the
+        /// output.
+        /// </summary>
+        public string PerderAlRecibir(string llamada, Action llamar)
+        {
+            TextWriter consola = Console.Out;
+            Salida salida = new Salida(llamada);
+            Console.SetOut(salida);
+            try
+            {
+                llamar();
+            }
+            finally
+            {
+                Console.SetOut(consola);
+            }
+            return salida.ToString();
+        }
+
+        private class Salida : StringWriter
+        {
+            private string llamada;
+
+            public Salida(string llamada)
+            {
+                this.llamada = llamada;
+            }
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (llamada != null && value.StartsWith(llamada))
+                {
+                    llamada = null;
+                    OperationContext.Current.Channel.Abort();
+                }
+            }
         }
 
         public void Dispose()

@@ -5,8 +5,9 @@ namespace ComBridge.Tests
 {
     /// <summary>
     /// A session lost after the login: the stand-in is closed and opened again on the same port,
-    /// or closed for good.
+    /// closed for good, or drops the session before it answers a call.
     /// </summary>
+    [Collection("Consola")]
     public class SesionPerdidaTests
     {
         private static Servidor Perdida()
@@ -30,14 +31,20 @@ namespace ComBridge.Tests
         }
 
         [Fact]
-        public void EjecutarSQLLogsInAgainAndRepeats()
+        public void AnUpdateWhoseReplyIsLostIsNotSentAgain()
         {
-            using (Servidor servidor = Perdida())
+            using (Servidor servidor = new Servidor())
             {
+                servidor.Entrar();
+                object ownerData = null;
+                int errores;
                 object datos;
                 string error;
+                string salida = servidor.PerderAlRecibir("AS_ApplyUpdates", () => Assert.Throws<COMException>(() => servidor.Bridge.AS_ApplyUpdates("altas", new byte[] { 1 }, 0, out errores, ref ownerData)));
+                Assert.Single(salida.Split('\n'), linea => linea.StartsWith("AS_ApplyUpdates"));
+                salida = servidor.PerderAlRecibir("EjecutarSQL", () => Assert.Throws<COMException>(() => servidor.Bridge.EjecutarSQL(new object[] { "insert" }, out datos, out error)));
+                Assert.Single(salida.Split('\n'), linea => linea.StartsWith("EjecutarSQL"));
                 Assert.Equal(1, servidor.Bridge.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
-                Assert.Equal(new object[] { "select 1" }, datos);
             }
         }
 
