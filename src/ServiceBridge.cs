@@ -18,8 +18,8 @@ namespace ComBridge
     public class ServiceBridge : IServiceBridge, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every Set_Appserver call. A reconnect builds a new channel here without
-        /// closing the old one.
+        /// Replaced on every Set_Appserver call. A reconnect aborts the old channel and builds a
+        /// new one here.
         /// </summary>
         private IBridgeService com;
         /// <summary>
@@ -284,6 +284,7 @@ namespace ComBridge
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             // Stores the arguments first so that a later reconnect can reuse them even if this
             // constructor throws.
             com = new ServiceWrapper<IBridgeService>(valueA, valueB).Channel;
