@@ -45,6 +45,7 @@ namespace ComBridge.Tests
                 salida = servidor.PerderAlRecibir("EjecutarSQL", () => Assert.Throws<COMException>(() => servidor.Bridge.EjecutarSQL(new object[] { "insert" }, out datos, out error)));
                 Assert.Single(salida.Split('\n'), linea => linea.StartsWith("EjecutarSQL"));
                 Assert.Equal(1, servidor.Bridge.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+                Assert.Equal(new object[] { "select 1" }, datos);
             }
         }
 
