@@ -476,8 +476,7 @@ namespace ComBridge
             try
             {
                 object[] arrayObject = (object[])pDataIN;
-                int result = com.GenerarRMT(arrayObject);
-                return result;
+                return com.GenerarRMT(arrayObject);
             }
             catch (System.ServiceModel.FaultException eLog)
             {
